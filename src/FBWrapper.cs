@@ -44,10 +44,8 @@ public class FBWrapper : MonoBehaviour {
 	{
 		var dict = new Dictionary<string, object>();
 		dict["fb_content_id"] = userAction;
-		// fb_success always holds the stored launch count; actionType only decides whether the key
-		// is set.
 		if(actionType != null)
-			dict["fb_success"] = PlayerPrefManager.Instance.GetGameLaunches();
+			dict["fb_success"] = actionType;
 		FB.LogAppEvent("fb_mobile_tutorial_completion", null, dict);
 	}
 

@@ -249,6 +249,7 @@ public class GamePromoUI : MonoBehaviour {
 		}
 
 		Logger.Log ("GamePromotion:: UpdateGamePromoList count :: " + promoList.Count);
+		StopAllCoroutines ();
 		gamePromoAddedCount = 0;
 		dontConsiderAppInstall = false;
 		StartCoroutine (updateGameUI (promoList, showPromo));
@@ -264,6 +265,7 @@ public class GamePromoUI : MonoBehaviour {
 		// Fewer than two promos loaded, so a second pass treats every app as not installed and
 		// resets each shown count, letting installed or capped games fill the slots.
 		if (gamePromoAddedCount < 2) {
+			gamePromoAddedCount = 0;
 			dontConsiderAppInstall = true;
 			for(var i = 0; i < promoList.Count; i++)
 			{
@@ -290,7 +292,8 @@ public class GamePromoUI : MonoBehaviour {
 				Logger.Log ("GamePromotion:: loadPromoImages :: break :: gamePromoAddedCount >= 2");
 				gamePromoIsReady = true;
 				StartCoroutine(loadAppIcon());
-				showGamePromoUI();
+				if (showPromo)
+					showGamePromoUI();
 				break;
 			}
 
@@ -356,7 +359,8 @@ public class GamePromoUI : MonoBehaviour {
 		{
 			gamePromoIsReady = true;
 			StartCoroutine(loadAppIcon());
-			showGamePromoUI();
+			if (showPromo)
+				showGamePromoUI();
 		}
 	}
 
@@ -413,7 +417,7 @@ public class GamePromoUI : MonoBehaviour {
 	public void OnClickGamePromo_1()
 	{
 		// Without a click URL, the tap opens the developer search page instead.
-		if (gamePromo_1 != null && gamePromo_1.getClickUrl() != null)
+		if (gamePromo_1 != null && !string.IsNullOrEmpty(gamePromo_1.getClickUrl()))
 		{
 			Application.OpenURL (gamePromo_1.getClickUrl());
 		}
@@ -427,7 +431,7 @@ public class GamePromoUI : MonoBehaviour {
 
 	public void OnClickGamePromo_2()
 	{
-		if (gamePromo_2 != null && gamePromo_2.getClickUrl() != null)
+		if (gamePromo_2 != null && !string.IsNullOrEmpty(gamePromo_2.getClickUrl()))
 		{
 			Application.OpenURL (gamePromo_2.getClickUrl());
 		} 

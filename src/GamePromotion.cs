@@ -12,7 +12,7 @@ public class GamePromotion : MonoBehaviour
 	public static GamePromotion Instance;
 	
     private static string CATEGORY_END   = "####";
-	private static string GSHEET_BASE_URL = "https://spreadsheets.google.com/tq?key=";
+	public  string GSHEET_BASE_URL        = "https://spreadsheets.google.com/tq?key="; // Where the sheet is fetched from
 	public  string GSHEET_FILE_KEY        = "ENTER_FILE_KEY"; // Key of your Google spreadsheet document
 
 	private const string KEY_PROMO_VERSION = "KEY_PROMO_VERSION";
@@ -141,7 +141,7 @@ public class GamePromotion : MonoBehaviour
 			else {
 				// On fetched data, column 0 is the sheet version; a match with the stored one
 				// returns null, otherwise the version and raw JSON are saved as the new cache.
-				if (updateData && title != null) {
+				if (updateData && !string.IsNullOrEmpty(title)) {
 					if (promoVersion.Equals(title)) {
 						Logger.Log ("GamePromotion -- returns as version is same :: " + title + " & updateData :: " + updateData);
 						return null;

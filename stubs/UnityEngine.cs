@@ -140,6 +140,11 @@ namespace UnityEngine
 			c.Step();
 			return c;
 		}
+
+		public void StopAllCoroutines()
+		{
+			Engine.coroutines.Where(c => c.owner == this).ToList().ForEach(c => c.Stop());
+		}
 	}
 
 	public class Coroutine
