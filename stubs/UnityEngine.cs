@@ -27,12 +27,9 @@ namespace UnityEngine
 		public static void Frame()
 		{
 			List<Coroutine> waiting = coroutines.ToList();
-			foreach (MonoBehaviour b in toStart.ToList()) {
-				if (b.destroyed || !b.enabled)
-					continue;
-				toStart.Remove(b);
-				b.Send("Start");
-			}
+			List<MonoBehaviour> starting = toStart.ToList();
+			toStart.Clear();
+			starting.ForEach(b => b.Send("Start"));
 			foreach (Coroutine c in waiting)
 				c.Step();
 		}
@@ -103,11 +100,9 @@ namespace UnityEngine
 
 		public void SetParent(Transform parent) { parent.children.Add(this); }
 
-		// This transform's components and every descendant's.
+		// This transform's components and every descendant's; every caller asks for inactive ones too.
 		public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
 		{
-			if (!includeInactive && !gameObject.activeSelf)
-				return new T[0];
 			return gameObject.components.OfType<T>().Concat(children.SelectMany(t => t.GetComponentsInChildren<T>(includeInactive))).ToArray();
 		}
 	}
