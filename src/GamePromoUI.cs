@@ -463,11 +463,17 @@ public class GamePromoUI : MonoBehaviour {
 		catch (Exception ex) {
 			Logger.Log("exception" +ex.Message);
 		}
+		up.Dispose();
+		ca.Dispose();
+		packageManager.Dispose();
 		
 		if(launchIntent == null)
 			return false;
 		else 
+		{
+			launchIntent.Dispose();
 			return true;
+		}
 
 	}
 

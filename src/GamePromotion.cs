@@ -162,7 +162,7 @@ public class GamePromotion : MonoBehaviour
 				if (promo != null) {									
 					if (AppInfo.Instance != null && !promo.getPackageName().Equals(AppInfo.Instance.BUNDLE_ID)) {
 						promoList.Add (promo);
-					} else {
+					} else if (AppInfo.Instance == null) {
 						promoList.Add (promo);
 					}
 				}

@@ -38,6 +38,11 @@ public class GoogleMobileAdsWrapper : MonoBehaviour {
 
 	void Awake()
 	{
+		if(Instance) {
+			DestroyImmediate(gameObject);
+			return;
+		}
+
 		Instance = this;
 		DontDestroyOnLoad (this);
 	}
@@ -184,7 +189,7 @@ public class GoogleMobileAdsWrapper : MonoBehaviour {
 
 	public void HandleAdLoaded(object sender, EventArgs args) {
 		Logger.Log("HandleAdLoaded event received.");
-		if(bannerViewBottom != null)
+		if(bannerViewBottom != null && sender == bannerViewBottom)
 			showBottomBannerAd ();
 	}
 	

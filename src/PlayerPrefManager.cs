@@ -21,6 +21,11 @@ public class PlayerPrefManager: MonoBehaviour {
 
 	void Awake()
 	{
+		if(Instance) {
+			DestroyImmediate(gameObject);
+			return;
+		}
+
 		// The static flag survives scene reloads, so launches are counted once per process.
 		if (Instance == null 
 			&& !IsGameLaunched)

@@ -296,6 +296,9 @@ namespace UnityEngine
 				return null;
 			return new T();
 		}
+
+		// The stand-in holds no Java reference to release.
+		public void Dispose() { }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject

@@ -205,7 +205,7 @@ public class GameTests
 	public void BannersAreShownAndHiddenOnCall()
 	{
 		string output = Run("GoogleMobileAdsWrapper.showTopBannerAd\nGoogleMobileAdsWrapper.showTopBannerAd\nGoogleMobileAdsWrapper.hideTopBannerAd\nGoogleMobileAdsWrapper.hideBottomBannerAd\n");
-		Assert.Equal(new[] { "Banner shown at the Bottom", "Banner shown at the Bottom", "Banner shown at the Top", "Banner hidden at the Top", "Banner hidden at the Bottom" },
+		Assert.Equal(new[] { "Banner shown at the Bottom", "Banner shown at the Top", "Banner hidden at the Top", "Banner hidden at the Bottom" },
 			Lines(output, "Banner ").Select(l => l.Substring(0, l.IndexOf(':'))));
 	}
 
